@@ -1,0 +1,131 @@
+using System;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Ink;
+using System.Windows.Media.Animation;
+using System.Windows.Shapes;
+using Microsoft.Phone.Controls;
+using System.Windows.Navigation;
+using Microsoft.Phone.Shell;
+using FileSystemIO;
+using NativeLib;
+
+namespace FileBrowser
+{
+    public partial class DetailsPage : PhoneApplicationPage
+    {
+        /// <summary>
+        /// Attributes are edited through the FileIO wrapper, so a failure shows as false rather
+        /// than an exception.
+        /// </summary>
+        IFileIO FileIO;
+        ApplicationBarIconButton AppBarBtnDone;
+        ApplicationBarIconButton AppBarBtnCancel;
+        FileItemModel FileItem;
+
+        public DetailsPage()
+        {
+            InitializeComponent();
+
+            FileIO = new FileIO();
+
+            AppBarInitialize();
+        }
+
+        private void AppBarInitialize()
+        {
+            ApplicationBar = new ApplicationBar();
+
+            AppBarBtnDone = new ApplicationBarIconButton(new Uri("Images/AppBar/Done.png", UriKind.Relative));
+            AppBarBtnDone.Text = Resource.Done;
+            ApplicationBar.Buttons.Add(AppBarBtnDone);
+
+            AppBarBtnDone.Click += new EventHandler(AppBarBtnDone_Click);
+
+            AppBarBtnCancel = new ApplicationBarIconButton(new Uri("Images/AppBar/Cancel.png", UriKind.Relative));
+            AppBarBtnCancel.Text = Resource.Cancel;
+            ApplicationBar.Buttons.Add(AppBarBtnCancel);
+
+            AppBarBtnCancel.Click += new EventHandler(AppBarBtnCancel_Click);
+        }
+
+
+        protected override void OnNavigatedTo(NavigationEventArgs e)
+        {
+            string sSelectedIndex = "";
+
+            if (this.NavigationContext.QueryString.TryGetValue("selectedItem", out sSelectedIndex))
+            {
+                // The index comes from the query string and must be valid in App.ViewModel.Items;
+                // int.Parse throws on bad input.
+                int nSelectedIndex = int.Parse(sSelectedIndex);
+
+                if (App.ViewModel.Items[nSelectedIndex].IsDirectory)
+                {
+                    SizePanel.Visibility = Visibility.Collapsed; //目录不显示大小
+                }
+
+                DataContext = App.ViewModel.Items[nSelectedIndex];
+                FileItem = App.ViewModel.Items[nSelectedIndex];
+            }
+        }
+
+        /// <summary>
+        /// Only the archive, read-only, hidden and system bits change; every other bit in
+        /// dwAttribute is written back as it was read.
+        /// </summary>
+        private void AppBarBtnDone_Click(object sender, EventArgs e)
+        {
+            if (ArchiveCheck.IsChecked == true)
+            {
+                // The model is updated before the write is attempted, so it keeps the new bits
+                // even if the write fails.
+                FileItem.dwAttribute |= (uint)FileAttribute.FILE_ATTRIBUTE_ARCHIVE;
+            }
+            else
+            {
+                FileItem.dwAttribute &= (uint)~FileAttribute.FILE_ATTRIBUTE_ARCHIVE;
+            }
+
+            if (ReadOnlyCheck.IsChecked == true)
+            {
+                FileItem.dwAttribute |= (uint)FileAttribute.FILE_ATTRIBUTE_READONLY;
+            }
+            else
+            {
+                FileItem.dwAttribute &= (uint)~FileAttribute.FILE_ATTRIBUTE_READONLY;
+            }
+
+            if (HiddenCheck.IsChecked == true)
+            {
+                FileItem.dwAttribute |= (uint)FileAttribute.FILE_ATTRIBUTE_HIDDEN;
+            }
+            else
+            {
+                FileItem.dwAttribute &= (uint)~FileAttribute.FILE_ATTRIBUTE_HIDDEN;
+            }
+
+            if (SystemCheck.IsChecked == true)
+            {
+                FileItem.dwAttribute |= (uint)FileAttribute.FILE_ATTRIBUTE_SYSTEM;
+            }
+            else
+            {
+                FileItem.dwAttribute &= (uint)~FileAttribute.FILE_ATTRIBUTE_SYSTEM;
+            }
+
+            if (!FileIO.SetFileAttributes(FileItem.Path, FileItem.dwAttribute))
+            {
+                MessageBox.Show("Set file attributes fail.");
+            }
+
+            // Returns to the previous page even after a failure, once the message has been shown.
+            NavigationService.GoBack();
+        }
+
+        private void AppBarBtnCancel_Click(object sender, EventArgs e)
+        {
+            NavigationService.GoBack();
+        }
+    }
+}
