@@ -1,9 +1,6 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Ink;
-using System.Windows.Media.Animation;
-using System.Windows.Shapes;
 using Microsoft.Phone.Controls;
 using System.Windows.Navigation;
 using Microsoft.Phone.Shell;
@@ -80,38 +77,38 @@ namespace FileBrowser
             {
                 // The model is updated before the write is attempted, so it keeps the new bits
                 // even if the write fails.
-                FileItem.dwAttribute |= (uint)FileAttribute.FILE_ATTRIBUTE_ARCHIVE;
+                FileItem.dwAttribute |= (uint)FileAttributes.Archive;
             }
             else
             {
-                FileItem.dwAttribute &= (uint)~FileAttribute.FILE_ATTRIBUTE_ARCHIVE;
+                FileItem.dwAttribute &= (uint)~FileAttributes.Archive;
             }
 
             if (ReadOnlyCheck.IsChecked == true)
             {
-                FileItem.dwAttribute |= (uint)FileAttribute.FILE_ATTRIBUTE_READONLY;
+                FileItem.dwAttribute |= (uint)FileAttributes.ReadOnly;
             }
             else
             {
-                FileItem.dwAttribute &= (uint)~FileAttribute.FILE_ATTRIBUTE_READONLY;
+                FileItem.dwAttribute &= (uint)~FileAttributes.ReadOnly;
             }
 
             if (HiddenCheck.IsChecked == true)
             {
-                FileItem.dwAttribute |= (uint)FileAttribute.FILE_ATTRIBUTE_HIDDEN;
+                FileItem.dwAttribute |= (uint)FileAttributes.Hidden;
             }
             else
             {
-                FileItem.dwAttribute &= (uint)~FileAttribute.FILE_ATTRIBUTE_HIDDEN;
+                FileItem.dwAttribute &= (uint)~FileAttributes.Hidden;
             }
 
             if (SystemCheck.IsChecked == true)
             {
-                FileItem.dwAttribute |= (uint)FileAttribute.FILE_ATTRIBUTE_SYSTEM;
+                FileItem.dwAttribute |= (uint)FileAttributes.System;
             }
             else
             {
-                FileItem.dwAttribute &= (uint)~FileAttribute.FILE_ATTRIBUTE_SYSTEM;
+                FileItem.dwAttribute &= (uint)~FileAttributes.System;
             }
 
             if (!FileIO.SetFileAttributes(FileItem.Path, FileItem.dwAttribute))

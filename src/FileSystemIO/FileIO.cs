@@ -6,7 +6,7 @@ namespace FileSystemIO
 {
     /// <summary>
     /// Wraps the native calls so that each operation returns true or false instead of throwing;
-    /// failures are only written to the console.
+    /// a nonzero native result reports false, and exceptions are only written to the console.
     /// </summary>
     public class FileIO : IFileIO
     {
@@ -28,9 +28,10 @@ namespace FileSystemIO
         {
             try
             {
-                // The native result code is discarded; only an exception counts as failure here,
-                // and the same holds for every wrapper in this class.
-                native.W32CreateDirectory(PathName);
+                if (native.W32CreateDirectory(PathName) != 0)
+                {
+                    return false;
+                }
             }
             catch (Exception e)
             {
@@ -45,7 +46,10 @@ namespace FileSystemIO
         {
             try
             {
-                native.W32RemoveDirectory(PathName);
+                if (native.W32RemoveDirectory(PathName) != 0)
+                {
+                    return false;
+                }
             }
             catch (Exception e)
             {
@@ -74,11 +78,15 @@ namespace FileSystemIO
 
             try
             {
-                // The first match is added even when the native call reports no match through its
-                // return code rather than an exception.
-                native.W32FindFirstFile(PathName + "\\" + FileType, out hFile, out FileName, out FileAttributes, out FileSize);
-
-                ListFile.Add(new Files { Directory = PathName, Name = FileName, Attribute = FileAttributes, Size = FileSize });
+                // A nonzero result means nothing matched, so nothing is added and the loop is skipped.
+                if (native.W32FindFirstFile(PathName + "\\" + FileType, out hFile, out FileName, out FileAttributes, out FileSize) != 0)
+                {
+                    Found = false;
+                }
+                else
+                {
+                    ListFile.Add(new Files { Directory = PathName, Name = FileName, Attribute = FileAttributes, Size = FileSize });
+                }
             }
             catch (Exception e)
             {
@@ -86,13 +94,15 @@ namespace FileSystemIO
                 Found = false;
             }
 
-            // The loop only ends when W32FindNextFile throws; a returned error code does not stop
-            // it.
+            // The loop ends at the first nonzero result of W32FindNextFile, or when it throws.
             while (Found)
             {
                 try
                 {
-                    native.W32FindNextFile(hFile, out FileName, out FileAttributes, out FileSize);
+                    if (native.W32FindNextFile(hFile, out FileName, out FileAttributes, out FileSize) != 0)
+                    {
+                        break;
+                    }
 
                     ListFile.Add(new Files { Directory = PathName, Name = FileName, Attribute = FileAttributes, Size = FileSize });
                 }
@@ -145,7 +155,7 @@ namespace FileSystemIO
 
             foreach (Files FileInfo in ListFile)
             {
-                if ((FileInfo.Attribute & (uint)FileAttribute.FILE_ATTRIBUTE_DIRECTORY) == 0)
+                if ((FileInfo.Attribute & (uint)FileAttributes.Directory) == 0)
                 {
                     if (!CopyFile(PathName + "\\" + FileInfo.Name, NewPathName + "\\" + FileInfo.Name))
                     {
@@ -180,7 +190,7 @@ namespace FileSystemIO
 
             foreach (Files FileInfo in ListFile)
             {
-                if ((FileInfo.Attribute & (uint)FileAttribute.FILE_ATTRIBUTE_DIRECTORY) == 0) //如果不是子目录
+                if ((FileInfo.Attribute & (uint)FileAttributes.Directory) == 0) //如果不是子目录
                 {
                     if (!DeleteFile(PathName + "\\" + FileInfo.Name))
                     {
@@ -208,7 +218,10 @@ namespace FileSystemIO
         {
             try
             {
-                native.W32CopyFile(FileName, NewFileName);
+                if (native.W32CopyFile(FileName, NewFileName) != 0)
+                {
+                    return false;
+                }
             }
             catch (Exception e)
             {
@@ -223,7 +236,10 @@ namespace FileSystemIO
         {
             try
             {
-                native.W32MoveFile(FileName, NewFileName);
+                if (native.W32MoveFile(FileName, NewFileName) != 0)
+                {
+                    return false;
+                }
             }
             catch (Exception e)
             {
@@ -239,8 +255,11 @@ namespace FileSystemIO
             try
             {
                 // Attributes are reset to normal first so that read-only files can be deleted too.
-                native.W32SetFileAttributes(FileName, (uint)FileAttribute.FILE_ATTRIBUTE_NORMAL);
-                native.W32DeleteFile(FileName);
+                native.W32SetFileAttributes(FileName, (uint)FileAttributes.Normal);
+                if (native.W32DeleteFile(FileName) != 0)
+                {
+                    return false;
+                }
             }
             catch (Exception e)
             {
@@ -269,7 +288,10 @@ namespace FileSystemIO
             {
                 try
                 {
-                    native.W32CreateProcess(FileName, "");
+                    if (native.W32CreateProcess(FileName, "") != 0)
+                    {
+                        return false;
+                    }
                 }
                 catch (Exception e)
                 {
@@ -284,7 +306,10 @@ namespace FileSystemIO
             {
                 try
                 {
-                    native.W32ProvisioningXML(FileName);
+                    if (native.W32ProvisioningXML(FileName) != 0)
+                    {
+                        return false;
+                    }
                 }
                 catch (Exception e)
                 {
@@ -299,7 +324,10 @@ namespace FileSystemIO
 
             try
             {
-                native.W32RegGetString((uint)RegistryHive.HKEY_CLASSES_ROOT, Extend.ToLower(), "", out SubKey);
+                if (native.W32RegGetString((uint)HKEY.CLASSES_ROOT, Extend.ToLower(), "", out SubKey) != 0)
+                {
+                    return false;
+                }
             }
             catch (Exception e)
             {
@@ -311,7 +339,10 @@ namespace FileSystemIO
             {
                 // SubKey is reused as both input and output: the class name goes in and the
                 // command string comes out.
-                native.W32RegGetString((uint)RegistryHive.HKEY_CLASSES_ROOT, SubKey + "\\Shell\\Open\\Command", "", out SubKey);
+                if (native.W32RegGetString((uint)HKEY.CLASSES_ROOT, SubKey + "\\Shell\\Open\\Command", "", out SubKey) != 0)
+                {
+                    return false;
+                }
             }
             catch (Exception e)
             {
@@ -327,7 +358,10 @@ namespace FileSystemIO
                     // returns -1 when there is no "%s", and Substring then throws, which is
                     // reported as a failure.
                     string app = SubKey.Substring(0, SubKey.IndexOf("%s"));
-                    native.W32LaunchSessionByUri(app + FileName);
+                    if (native.W32LaunchSessionByUri(app + FileName) != 0)
+                    {
+                        return false;
+                    }
                 }
                 catch (Exception e)
                 {
@@ -341,7 +375,10 @@ namespace FileSystemIO
                 {
                     // The command is cut at its last space, which assumes a trailing argument such
                     // as "%1"; the quoted file name is then appended as the command line.
-                    native.W32CreateProcess(SubKey.Substring(0, SubKey.LastIndexOf(' ')), SubKey.Substring(0, SubKey.LastIndexOf(' ')) + " \"" + FileName + "\"");
+                    if (native.W32CreateProcess(SubKey.Substring(0, SubKey.LastIndexOf(' ')), SubKey.Substring(0, SubKey.LastIndexOf(' ')) + " \"" + FileName + "\"") != 0)
+                    {
+                        return false;
+                    }
                 }
                 catch (Exception e)
                 {
@@ -349,9 +386,12 @@ namespace FileSystemIO
                     return false;
                 }
             }
+            else
+            {
+                // A command that is neither an app URI nor an executable opens nothing.
+                return false;
+            }
 
-            // A command that is neither an app URI nor an executable still returns true without
-            // opening anything.
             return true;
         }
 
@@ -359,7 +399,10 @@ namespace FileSystemIO
         {
             try
             {
-                native.W32LaunchSessionByUri("app://5B04B775-356B-4AA0-AAF8-6491FFEA5617/Default?CmdLine=" + FileName);
+                if (native.W32LaunchSessionByUri("app://5B04B775-356B-4AA0-AAF8-6491FFEA5617/Default?CmdLine=" + FileName) != 0)
+                {
+                    return false;
+                }
             }
             catch (Exception e)
             {
@@ -374,7 +417,10 @@ namespace FileSystemIO
         {
             try
             {
-                native.W32GetFileAttributes(FileName, out Attribute);
+                if (native.W32GetFileAttributes(FileName, out Attribute) != 0)
+                {
+                    return false;
+                }
             }
             catch (Exception e)
             {
@@ -392,7 +438,10 @@ namespace FileSystemIO
         {
             try
             {
-                native.W32SetFileAttributes(FileName, Attribute);
+                if (native.W32SetFileAttributes(FileName, Attribute) != 0)
+                {
+                    return false;
+                }
             }
             catch (Exception e)
             {
@@ -407,7 +456,10 @@ namespace FileSystemIO
         {
             try
             {
-                native.W32GetFileSize(FileName, out FileSize);
+                if (native.W32GetFileSize(FileName, out FileSize) != 0)
+                {
+                    return false;
+                }
             }
             catch (Exception e)
             {

@@ -60,7 +60,7 @@ namespace NativeLib
     /// <summary>
     /// These are bit flags combined in one uint, and callers test each one with a bitwise AND.
     /// </summary>
-    public enum FileAttributes
+    public enum FileAttributes : uint
     {
         ReadOnly = 0x00000001,
         Hidden = 0x00000002,
