@@ -367,18 +367,21 @@ namespace System.Windows.Resources
 
 namespace System.Windows.Threading
 {
+    using System.Collections.Generic;
+    using System.Threading;
+
     /// <summary>
-    /// The UI thread's queue: BeginInvoke queues from any thread, and the phone shell runs what is
-    /// queued on the UI thread.
+    /// The UI thread's queue: BeginInvoke queues from any thread, with the thread that queued it,
+    /// and the phone shell runs what is queued on the UI thread.
     /// </summary>
     public class Dispatcher
     {
         internal static readonly Dispatcher UIThread = new Dispatcher();
-        internal readonly System.Collections.Concurrent.BlockingCollection<Action> Queue = new System.Collections.Concurrent.BlockingCollection<Action>();
+        internal readonly System.Collections.Concurrent.BlockingCollection<KeyValuePair<Action, Thread>> Queue = new System.Collections.Concurrent.BlockingCollection<KeyValuePair<Action, Thread>>();
 
         public void BeginInvoke(Action a)
         {
-            Queue.Add(a);
+            Queue.Add(new KeyValuePair<Action, Thread>(a, Thread.CurrentThread));
         }
     }
 }

@@ -3,10 +3,12 @@
 // command a line (see Help). Message boxes are printed and answered with the next line (ok or
 // cancel). Tests drive the app through this class with their own input.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.IO.IsolatedStorage;
 using System.Linq;
 using System.Text;
+using System.Threading;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;
@@ -78,44 +80,55 @@ namespace PhoneShell
             int.TryParse(words.Length > 1 ? words[1] : "", out number);
             Step(() =>
             {
-                switch (words[0])
+                ListBox list = Visible(Page).OfType<ListBox>().FirstOrDefault();
+                Pivot pivot = Visible(Page).OfType<Pivot>().FirstOrDefault();
+                ApplicationBar bar = Page.ApplicationBar != null && Page.ApplicationBar.IsVisible ? Page.ApplicationBar : null;
+                FrameworkElement named = Visible(Page).FirstOrDefault(e => words.Length > 1 && e.Name == words[1]);
+                ButtonBase button = named as ButtonBase;
+                TextBox box = named as TextBox;
+                if (words[0] == "tap" && list != null && number >= 1 && number <= list.ShownItems.Count)
                 {
-                    case "tap":
-                        ListBox list = Visible(Page).OfType<ListBox>().First();
-                        if (list.IsEffectivelyEnabled)
-                        {
-                            list.Tap(number - 1);
-                        }
-                        break;
-                    case "button":
-                    case "menu":
-                        if (Page.ApplicationBar != null && Page.ApplicationBar.IsVisible)
-                        {
-                            (words[0] == "button" ? Page.ApplicationBar.Buttons[number - 1] : Page.ApplicationBar.MenuItems[number - 1]).Press();
-                        }
-                        break;
-                    case "click":
-                        ((ButtonBase)Page.FindName(words[1])).Press();
-                        break;
-                    case "type":
-                        ((TextBox)Page.FindName(words[1])).Text = words.Length > 2 ? words[2] : "";
-                        break;
-                    case "pivot":
-                        Pivot pivot = Visible(Page).OfType<Pivot>().First();
-                        if (pivot.IsEffectivelyEnabled)
-                        {
-                            pivot.SelectedIndex = number - 1;
-                        }
-                        break;
-                    case "back":
-                        if (!frame.BackKey())
-                        {
-                            Close();
-                        }
-                        break;
-                    default:
-                        output.WriteLine(Help);
-                        break;
+                    if (list.IsEffectivelyEnabled)
+                    {
+                        list.Tap(number - 1);
+                    }
+                }
+                else if (words[0] == "button" && bar != null && number >= 1 && number <= bar.Buttons.Count)
+                {
+                    bar.Buttons[number - 1].Press();
+                }
+                else if (words[0] == "menu" && bar != null && number >= 1 && number <= bar.MenuItems.Count)
+                {
+                    bar.MenuItems[number - 1].Press();
+                }
+                else if (words[0] == "click" && button != null)
+                {
+                    button.Press();
+                }
+                else if (words[0] == "type" && box != null)
+                {
+                    if (box.IsEffectivelyEnabled)
+                    {
+                        box.Text = words.Length > 2 ? words[2] : "";
+                    }
+                }
+                else if (words[0] == "pivot" && pivot != null && number >= 1 && number <= pivot.Items.Count)
+                {
+                    if (pivot.IsEffectivelyEnabled)
+                    {
+                        pivot.SelectedIndex = number - 1;
+                    }
+                }
+                else if (words[0] == "back")
+                {
+                    if (!frame.BackKey())
+                    {
+                        Close();
+                    }
+                }
+                else
+                {
+                    output.WriteLine("not on this page. " + Help);
                 }
             });
         }
@@ -171,17 +184,18 @@ namespace PhoneShell
 
         /// <summary>
         /// Runs a step, then what the app's background work queued, waiting for it while a
-        /// progress bar shows, and prints the page. An exception no handler takes closes the app.
+        /// progress bar shows and until the thread that queued it has ended, and prints the page. An exception no handler takes closes the app.
         /// </summary>
         private void Step(Action step)
         {
             try
             {
                 step();
-                Action work;
+                KeyValuePair<Action, Thread> work;
                 while (Dispatcher.UIThread.Queue.TryTake(out work, Visible(Page).OfType<ProgressBar>().Any() ? 30000 : 0))
                 {
-                    work();
+                    work.Key();
+                    work.Value.Join();
                 }
             }
             catch (Exception e)
@@ -217,7 +231,7 @@ namespace PhoneShell
         /// <summary>
         /// The element and its visible descendants, in order; of a pivot only the current item.
         /// </summary>
-        private static System.Collections.Generic.IEnumerable<FrameworkElement> Visible(FrameworkElement element)
+        private static IEnumerable<FrameworkElement> Visible(FrameworkElement element)
         {
             if (element.Visibility == Visibility.Collapsed)
             {
