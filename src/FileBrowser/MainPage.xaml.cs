@@ -236,16 +236,14 @@ namespace FileBrowser {
                 // SelectedIndex is used here and is valid because SelectedItems.Count is 1; in
                 // Multiple mode SelectedIndex holds the first selected item, which is why the
                 // count is checked first.
-                if(!App.ViewModel.Items[MainListBox.SelectedIndex].IsDirectory) {
-                    AppBarMenuItemView.IsEnabled = true;
-                }               
+                AppBarMenuItemView.IsEnabled = !App.ViewModel.Items[MainListBox.SelectedIndex].IsDirectory;
                 AppBarMenuItemProperty.IsEnabled = true;
                 AppBarMenuItemRename.IsEnabled = true;
             }
             else {
                 AppBarBtnOpen.IsEnabled = false;
-                // View is turned off in this branch and is only turned back on for a single file,
-                // so it stays off whenever a folder is selected.
+                // View is turned off in this branch and is on above exactly when the one selected
+                // item is a file, so it stays off whenever a folder is selected.
                 AppBarMenuItemView.IsEnabled = false;
                 AppBarMenuItemProperty.IsEnabled = false;
                 AppBarMenuItemRename.IsEnabled = false;
@@ -582,6 +580,7 @@ namespace FileBrowser {
         private void AppBarMenuItemNewFolder_Click(object sender, EventArgs e) {
             TextPanelType = 0;
             TextBox.Text = Resource.NewFolder;
+            OKButton.IsEnabled = true;
             TextPanel.Visibility = Visibility.Visible;
             ApplicationBar.IsVisible = false;
             MainListBox.IsEnabled = false;

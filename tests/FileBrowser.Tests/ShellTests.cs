@@ -3,6 +3,7 @@ using System.IO;
 using FileSystemIO;
 using NativeLib;
 using PhoneShell;
+using System.Windows.Controls;
 using Xunit;
 using FileAttributes = NativeLib.FileAttributes;
 
@@ -197,6 +198,57 @@ namespace FileBrowser.Tests
             Do(shell, "tap 1", "tap 1", "back");
             Assert.True(shell.Closed);
             Assert.Contains("2  a.txt", Start().Screen());
+        }
+
+        [Fact]
+        public void Details_ShowTypeSizeAndFlags_AndDoneWithoutAChangeKeepsThem()
+        {
+            new FileIO().SetFileAttributes("\\b.txt", (uint)(FileAttributes.Hidden | FileAttributes.Archive));
+            Shell shell = Do(Start(), "tap 2", "menu 8");
+            string screen = shell.Screen();
+            Assert.Contains("TXT " + Resource.File, screen);
+            Assert.Contains("1 B", screen);
+            Assert.Contains("HiddenCheck: [x]", screen);
+            Assert.Contains("ArchiveCheck: [x]", screen);
+            Assert.Contains("SystemCheck: [ ]", screen);
+            Do(shell, "button 1");
+            uint attribute;
+            new FileIO().GetFileAttribute("\\b.txt", out attribute);
+            Assert.Equal((uint)(FileAttributes.Hidden | FileAttributes.Archive), attribute);
+        }
+
+        [Fact]
+        public void MainList_EachRowShowsItsItemsIcon()
+        {
+            ListBox list = (ListBox)Start().Page.FindName("MainListBox");
+            foreach (FileItemModel item in list.ItemsSource)
+            {
+                Panel row = (Panel)list.ItemTemplate.LoadContent();
+                row.DataContext = item;
+                Assert.Same(item.Icon, ((Image)row.Children[0]).Source);
+            }
+        }
+
+        [Fact]
+        public void MainPage_ShowsTheFolderItLists()
+        {
+            Assert.Contains(Environment.NewLine + "\\Storage\\" + Environment.NewLine, Do(Start(), "tap 1", "tap 1").Screen());
+        }
+
+        [Fact]
+        public void NewFolder_AfterARenameLeftUnchanged_CanBeMade()
+        {
+            Do(Start(), "tap 2", "menu 6", "back", "menu 7", "type TextBox New", "click OKButton");
+            Assert.True(Directory.Exists(Path.Combine(root, "New")));
+        }
+
+        [Fact]
+        public void View_IsOffWhenTheSelectionMovesFromAFileToAFolder()
+        {
+            Shell shell = Do(Start(), "tap 2");
+            Assert.Contains("1 " + Resource.View + " |", shell.Screen());
+            Do(shell, "tap 1");
+            Assert.Contains("1 " + Resource.View + " (disabled)", shell.Screen());
         }
     }
 }
