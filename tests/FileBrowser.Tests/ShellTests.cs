@@ -13,17 +13,23 @@ namespace FileBrowser.Tests
     /// Drives the app through the phone shell on a device holding \Storage\Music, \Storage\a.txt
     /// and \b.txt. The root lists "1  Storage" and "2  b.txt"; \Storage lists Music, then a.txt.
     /// </summary>
-    public class ShellTests
+    public class ShellTests : IDisposable
     {
+        private readonly string device = Device.Make();
         private readonly string root;
         private readonly StringWriter output = new StringWriter();
 
         public ShellTests()
         {
-            root = Path.Combine(Device.Make(), "root");
+            root = Path.Combine(device, "root");
             Directory.CreateDirectory(Path.Combine(root, "Storage", "Music"));
             File.WriteAllText(Path.Combine(root, "Storage", "a.txt"), "abc");
             File.WriteAllText(Path.Combine(root, "b.txt"), "b");
+        }
+
+        public void Dispose()
+        {
+            Directory.Delete(device, true);
         }
 
         /// <summary>
