@@ -177,7 +177,10 @@ namespace PhoneShell
             if (bar != null && bar.IsVisible)
             {
                 screen.AppendLine("buttons: " + string.Join(" | ", bar.Buttons.Select((b, i) => (i + 1) + " " + b.Text + (b.IsEnabled ? "" : " (disabled)"))));
-                screen.AppendLine("menu: " + string.Join(" | ", bar.MenuItems.Select((m, i) => (i + 1) + " " + m.Text + (m.IsEnabled ? "" : " (disabled)"))));
+                if (bar.MenuItems.Count > 0)
+                {
+                    screen.AppendLine("menu: " + string.Join(" | ", bar.MenuItems.Select((m, i) => (i + 1) + " " + m.Text + (m.IsEnabled ? "" : " (disabled)"))));
+                }
             }
             return screen.ToString();
         }

@@ -110,6 +110,13 @@ namespace FileBrowser.Tests
         }
 
         [Fact]
+        public void CopyFileOfMissingSourceFails()
+        {
+            Assert.False(m_IO.CopyFile("\\missing.txt", "\\b.txt"));
+            Assert.False(File.Exists(Phone("b.txt")));
+        }
+
+        [Fact]
         public void CopyDirectoryCopiesTree()
         {
             Put("d/e/f.txt", "deep");
@@ -222,7 +229,10 @@ namespace FileBrowser.Tests
         {
             Put("a.xyz");
             Put("noext");
+            Put("a.htm");
+            Associate(".htm", "htmfile", "notepad %1");
             Assert.False(m_IO.OpenFile("\\missing.exe"));
+            Assert.False(m_IO.OpenFile("\\a.htm"));
             Assert.False(m_IO.OpenFile("\\a.xyz"));
             Assert.False(m_IO.OpenFile("\\noext"));
         }
