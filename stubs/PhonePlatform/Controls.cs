@@ -203,14 +203,6 @@ namespace System.Windows.Controls
 
     public class SelectionChangedEventArgs : RoutedEventArgs
     {
-        public SelectionChangedEventArgs(IList removedItems, IList addedItems)
-        {
-            RemovedItems = removedItems;
-            AddedItems = addedItems;
-        }
-
-        public IList AddedItems { get; }
-        public IList RemovedItems { get; }
     }
 
     /// <summary>
@@ -229,7 +221,7 @@ namespace System.Windows.Controls
             {
                 if (!selecting)
                 {
-                    SelectionChanged?.Invoke(this, new SelectionChangedEventArgs(e.OldItems ?? new List<object>(), e.NewItems ?? new List<object>()));
+                    SelectionChanged?.Invoke(this, new SelectionChangedEventArgs());
                 }
             };
         }
@@ -281,8 +273,7 @@ namespace System.Windows.Controls
 
         private void Select(List<object> items)
         {
-            List<object> removed = selected.Except(items).ToList(), added = items.Except(selected).ToList();
-            if (removed.Count == 0 && added.Count == 0)
+            if (items.SequenceEqual(selected))
             {
                 return;
             }
@@ -290,7 +281,7 @@ namespace System.Windows.Controls
             selected.Clear();
             items.ForEach(selected.Add);
             selecting = false;
-            SelectionChanged?.Invoke(this, new SelectionChangedEventArgs(removed, added));
+            SelectionChanged?.Invoke(this, new SelectionChangedEventArgs());
         }
     }
 }
@@ -354,14 +345,12 @@ namespace System.Windows.Resources
 {
     public class StreamResourceInfo
     {
-        public StreamResourceInfo(Stream stream, string contentType)
+        public StreamResourceInfo(Stream stream)
         {
             Stream = stream;
-            ContentType = contentType;
         }
 
         public Stream Stream { get; }
-        public string ContentType { get; }
     }
 }
 

@@ -25,8 +25,7 @@ namespace System.Windows.Controls
 
     public class Frame : ContentControl
     {
-        private readonly Stack<KeyValuePair<Page, Uri>> backStack = new Stack<KeyValuePair<Page, Uri>>();
-        private Uri source;
+        private readonly Stack<Page> backStack = new Stack<Page>();
 
         public event EventHandler<NavigationEventArgs> Navigated;
         public event EventHandler<NavigationFailedEventArgs> NavigationFailed;
@@ -64,23 +63,21 @@ namespace System.Windows.Controls
             page.NavigationService = new NavigationService(this);
             if (Content is Page current)
             {
-                backStack.Push(new KeyValuePair<Page, Uri>(current, this.source));
+                backStack.Push(current);
             }
-            Show(page, source);
+            Show(page);
             return true;
         }
 
         public void GoBack()
         {
-            KeyValuePair<Page, Uri> previous = backStack.Pop();
-            Show(previous.Key, previous.Value);
+            Show(backStack.Pop());
         }
 
-        private void Show(Page page, Uri uri)
+        private void Show(Page page)
         {
-            source = uri;
             Content = page;
-            NavigationEventArgs e = new NavigationEventArgs(page, uri);
+            NavigationEventArgs e = new NavigationEventArgs();
             page.NavigatedTo(e);
             Navigated?.Invoke(this, e);
         }
@@ -121,14 +118,6 @@ namespace System.Windows.Navigation
 
     public class NavigationEventArgs : EventArgs
     {
-        internal NavigationEventArgs(object content, Uri uri)
-        {
-            Content = content;
-            Uri = uri;
-        }
-
-        public object Content { get; }
-        public Uri Uri { get; }
     }
 
     public class NavigationFailedEventArgs : EventArgs

@@ -45,7 +45,7 @@ namespace System.Windows
         public static StreamResourceInfo GetResourceStream(Uri uriResource)
         {
             string path = Path.Combine(AppContext.BaseDirectory, uriResource.OriginalString.TrimStart('/'));
-            return File.Exists(path) ? new StreamResourceInfo(new MemoryStream(File.ReadAllBytes(path)), null) : null;
+            return File.Exists(path) ? new StreamResourceInfo(new MemoryStream(File.ReadAllBytes(path))) : null;
         }
 
         /// <summary>
