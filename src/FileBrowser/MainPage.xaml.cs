@@ -678,7 +678,7 @@ namespace FileBrowser {
                         }
                     }
                     if(IsNameExisted) {
-                        break;
+                        return;
                     }
 
                     FileIO.CreateDirectory(App.ViewModel.CurrentDirectory + "\\" + TextBox.Text);

@@ -159,7 +159,8 @@ namespace FileBrowser.Tests
             Assert.Contains("TextBox: []", shell.Screen());
             Do(shell, "type TextBox Storage", "click OKButton");
             Assert.Contains(Resource.NewFolderFailed, output.ToString());
-            Do(shell, "menu 7", "type TextBox New", "click OKButton");
+            Assert.Contains("TextBox: [Storage]", shell.Screen());
+            Do(shell, "type TextBox New", "click OKButton");
             Assert.True(Directory.Exists(Path.Combine(root, "New")));
             Assert.Contains("3* New", shell.Screen());
         }
