@@ -108,19 +108,20 @@ namespace NativeLib
             return Get(() => Attributes(Existing(FileName), Key(FileName), LoadKept()), 0u, out FileAttributes);
         }
 
-        // ReadOnly goes to the file itself (a folder ignores it), the other bits it can't carry to
+        // A file's ReadOnly goes to the file itself, a folder's with the other bits it can't carry to
         // the attributes file; Directory and Normal are never stored, so Normal alone clears all.
         public int W32SetFileAttributes(string FileName, uint FileAttributes)
         {
             return Run(() =>
             {
                 string file = Existing(FileName);
+                uint keptBits = File.Exists(file) ? KeptBits : KeptBits | (uint)NativeLib.FileAttributes.ReadOnly;
                 if (File.Exists(file))
                 {
                     bool readOnly = (FileAttributes & (uint)NativeLib.FileAttributes.ReadOnly) != 0;
                     File.SetAttributes(file, readOnly ? System.IO.FileAttributes.ReadOnly : System.IO.FileAttributes.Normal);
                 }
-                EditKept(kept => kept[Key(FileName)] = FileAttributes & KeptBits);
+                EditKept(kept => kept[Key(FileName)] = FileAttributes & keptBits);
             });
         }
 

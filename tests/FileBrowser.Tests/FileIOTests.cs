@@ -181,6 +181,16 @@ namespace FileBrowser.Tests
         }
 
         [Fact]
+        public void FolderKeepsReadOnlyAndHiddenForNewFileIO()
+        {
+            Directory.CreateDirectory(Phone("d"));
+            uint bits = (uint)(NativeLib.FileAttributes.ReadOnly | NativeLib.FileAttributes.Hidden);
+            Assert.True(m_IO.SetFileAttributes("\\d", bits));
+            Assert.True(new FileIO().GetFileAttribute("\\d", out uint read));
+            Assert.Equal(bits | (uint)NativeLib.FileAttributes.Directory, read);
+        }
+
+        [Fact]
         public void GetFileSizeGivesLength()
         {
             Put("a.txt", "12345");
