@@ -373,6 +373,7 @@ namespace FileBrowser {
             }
             ApplicationBar.IsVisible = true;
             MainProgressBar.Visibility = Visibility.Collapsed;
+            MainListBox.IsEnabled = true;
         }
 
         public void PasteFiles() {
@@ -385,11 +386,13 @@ namespace FileBrowser {
                     }
                     else {
                         // A cut folder is moved when possible; when MoveFile fails it is copied
-                        // and the source deleted, which gives the same result across locations
-                        // where a move is refused. Cut files get no such fallback.
+                        // and the source deleted once the copy has succeeded, which gives the same
+                        // result across locations where a move is refused. Cut files get no such
+                        // fallback.
                         if(!FileIO.MoveFile(i.Path, App.ViewModel.CurrentDirectory + "\\" + i.Name)) {
-                            FileIO.CopyDirectory(i.Path, App.ViewModel.CurrentDirectory + "\\" + i.Name);
-                            FileIO.DeleteDirectory(i.Path);
+                            if(FileIO.CopyDirectory(i.Path, App.ViewModel.CurrentDirectory + "\\" + i.Name)) {
+                                FileIO.DeleteDirectory(i.Path);
+                            }
                         }
                     }
                 }
@@ -410,9 +413,12 @@ namespace FileBrowser {
             foreach(var i in ListClipFiles) {
                 // Each clip item is reused as the new list entry: its Directory is pointed at the
                 // target and its attribute and size are read again from the pasted copy, because a
-                // copy or move can change them.
+                // copy or move can change them. An item not found at the target was not pasted and
+                // is left out.
                 i.Directory = App.ViewModel.CurrentDirectory;
-                FileIO.GetFileAttribute(i.Path, out attribute);
+                if(!FileIO.GetFileAttribute(i.Path, out attribute)) {
+                    continue;
+                }
                 FileIO.GetFileSize(i.Path, out size);
                 i.dwAttribute = attribute;
                 i.dwFileSize = size;
@@ -423,6 +429,7 @@ namespace FileBrowser {
             AppBarMenuItemPaste.IsEnabled = false;
             ApplicationBar.IsVisible = true;
             MainProgressBar.Visibility = Visibility.Collapsed;
+            MainListBox.IsEnabled = true;
 
             // ListClipFiles[0] is read before the list is cleared; PasteFiles is only started
             // after the paste handler has used ListClipFiles[0], so the list holds at least one
@@ -528,6 +535,7 @@ namespace FileBrowser {
 
             ApplicationBar.IsVisible = false;
             MainProgressBar.Visibility = Visibility.Visible;
+            MainListBox.IsEnabled = false;
             WorkThread = new Thread(PasteFiles);//新线程操作文件IO
             WorkThread.Start();
         }
@@ -564,6 +572,7 @@ namespace FileBrowser {
             if(DeleteConfirmResult == MessageBoxResult.OK) {
                 ApplicationBar.IsVisible = false;
                 MainProgressBar.Visibility = Visibility.Visible;
+                MainListBox.IsEnabled = false;
                 WorkThread = new Thread(DeleteFiles);//新线程操作文件IO
                 WorkThread.Start();
             }

@@ -111,6 +111,13 @@ namespace FileBrowser.Tests
         }
 
         [Fact]
+        public void CopyAndPaste_AFileDeletedBeforeThePasteIsNotListed()
+        {
+            Shell shell = Do(Start("ok"), "tap 2", "menu 2", "tap 2", "menu 5", "tap 1", "tap 1", "menu 4");
+            Assert.DoesNotContain("b.txt", shell.Screen());
+        }
+
+        [Fact]
         public void CutAndPaste_MovesAFileAndAFolder()
         {
             Shell shell = Do(Start(), "tap 1", "tap 1", "menu 9", "tap 1", "tap 2", "menu 3", "button 2", "menu 4");
@@ -118,6 +125,17 @@ namespace FileBrowser.Tests
             Assert.True(File.Exists(Path.Combine(root, "a.txt")));
             Assert.Empty(Directory.GetFileSystemEntries(Path.Combine(root, "Storage")));
             Assert.Contains("a.txt", shell.Screen());
+        }
+
+        [Fact]
+        public void CutAndPaste_AFolderThatCannotBeCopiedOverKeepsItsFiles()
+        {
+            File.WriteAllText(Path.Combine(root, "Storage", "Music", "c.txt"), "new");
+            Directory.CreateDirectory(Path.Combine(root, "Music"));
+            File.WriteAllText(Path.Combine(root, "Music", "c.txt"), "old");
+            new FileIO().SetFileAttributes("\\Music\\c.txt", (uint)FileAttributes.ReadOnly);
+            Do(Start("ok"), "tap 2", "tap 2", "tap 1", "menu 3", "button 2", "menu 4");
+            Assert.Equal("new", File.ReadAllText(Path.Combine(root, "Storage", "Music", "c.txt")));
         }
 
         [Fact]
