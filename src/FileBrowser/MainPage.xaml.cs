@@ -690,7 +690,10 @@ namespace FileBrowser {
                         return;
                     }
 
-                    FileIO.CreateDirectory(App.ViewModel.CurrentDirectory + "\\" + TextBox.Text);
+                    if(!FileIO.CreateDirectory(App.ViewModel.CurrentDirectory + "\\" + TextBox.Text)) {
+                        MessageBox.Show(Resource.NewFolderFailed, Resource.Error, MessageBoxButton.OK);
+                        return;
+                    }
                     uint attribute;
                     FileIO.GetFileAttribute(App.ViewModel.CurrentDirectory + "\\" + TextBox.Text, out attribute);
 
@@ -703,9 +706,10 @@ namespace FileBrowser {
                     FocusItem = Newfolder;
                     break;
                 case 1:
-                    FileIO.MoveFile(((FileItemModel)MainListBox.SelectedItem).Path,
-                                    App.ViewModel.CurrentDirectory + "\\" + TextBox.Text);
-                    ((FileItemModel)MainListBox.SelectedItem).Name = TextBox.Text;
+                    if(FileIO.MoveFile(((FileItemModel)MainListBox.SelectedItem).Path,
+                                       App.ViewModel.CurrentDirectory + "\\" + TextBox.Text)) {
+                        ((FileItemModel)MainListBox.SelectedItem).Name = TextBox.Text;
+                    }
 
                     FocusItem = (FileItemModel)(MainListBox.SelectedItem);
                     break;

@@ -164,7 +164,9 @@ namespace FileBrowser.Tests
         [Fact]
         public void Rename_RenamesTheSelectedItem()
         {
-            Shell shell = Do(Start(), "tap 2", "menu 6", "type TextBox c.txt", "click OKButton");
+            Shell shell = Do(Start(), "tap 2", "menu 6", "type TextBox Storage", "click OKButton");
+            Assert.Contains("2* b.txt", shell.Screen());
+            Do(shell, "menu 6", "type TextBox c.txt", "click OKButton");
             Assert.True(File.Exists(Path.Combine(root, "c.txt")));
             Assert.False(File.Exists(Path.Combine(root, "b.txt")));
             Assert.Contains("2* c.txt", shell.Screen());
@@ -173,11 +175,13 @@ namespace FileBrowser.Tests
         [Fact]
         public void NewFolder_IgnoresAnEmptyName_RefusesAnExistingOne_MakesANewOne()
         {
-            Shell shell = Do(Start("ok"), "menu 7", "type TextBox", "click OKButton");
+            Shell shell = Do(Start("ok", "ok"), "menu 7", "type TextBox", "click OKButton");
             Assert.Contains("TextBox: []", shell.Screen());
             Do(shell, "type TextBox Storage", "click OKButton");
             Assert.Contains(Resource.NewFolderFailed, output.ToString());
             Assert.Contains("TextBox: [Storage]", shell.Screen());
+            Do(shell, "type TextBox x\\y", "click OKButton");
+            Assert.Contains("TextBox: [x\\y]", shell.Screen());
             Do(shell, "type TextBox New", "click OKButton");
             Assert.True(Directory.Exists(Path.Combine(root, "New")));
             Assert.Contains("3* New", shell.Screen());
