@@ -73,10 +73,12 @@ namespace FileBrowser
         /// </summary>
         private void AppBarBtnDone_Click(object sender, EventArgs e)
         {
+            uint dwOldAttribute = FileItem.dwAttribute;
+
             if (ArchiveCheck.IsChecked == true)
             {
-                // The model is updated before the write is attempted, so it keeps the new bits
-                // even if the write fails.
+                // The model is updated before the write is attempted and gets its old bits back
+                // if the write fails.
                 FileItem.dwAttribute |= (uint)FileAttributes.Archive;
             }
             else
@@ -113,6 +115,7 @@ namespace FileBrowser
 
             if (!FileIO.SetFileAttributes(FileItem.Path, FileItem.dwAttribute))
             {
+                FileItem.dwAttribute = dwOldAttribute;
                 MessageBox.Show("Set file attributes fail.");
             }
 

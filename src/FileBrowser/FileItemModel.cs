@@ -261,7 +261,7 @@ namespace FileBrowser
                             _Type = "";
                         }
                         // Icon matching compares against these upper-case forms.
-                        _Type = _Type.ToUpper();
+                        _Type = _Type.ToUpperInvariant();
                     }
 
                     _dwAttribute = value;
@@ -608,7 +608,10 @@ namespace FileBrowser
             // Info.Stream on the next line then throws.
             System.Windows.Resources.StreamResourceInfo Info = Application.GetResourceStream(new System.Uri(uristring, UriKind.Relative));
             BitmapImage bitmap = new BitmapImage();
-            bitmap.SetSource(Info.Stream);
+            using (Info.Stream)
+            {
+                bitmap.SetSource(Info.Stream);
+            }
             return bitmap;
         }
 
