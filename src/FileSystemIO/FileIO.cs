@@ -133,11 +133,16 @@ namespace FileSystemIO
         /// </summary>
         public bool CopyDirectory(string PathName, string NewPathName) //复制目录
         {
+            uint Attribute;
+
             try
             {
-                // CreateDirectory catches its own errors and its result is ignored, so an existing
-                // target folder does not stop the copy.
-                CreateDirectory(NewPathName);
+                // CreateDirectory catches its own errors; an existing target folder does not stop
+                // the copy, but a target that could not be made does.
+                if (!CreateDirectory(NewPathName) && !GetFileAttribute(NewPathName, out Attribute))
+                {
+                    return false;
+                }
             }
             catch (Exception e)
             {

@@ -125,6 +125,13 @@ namespace FileBrowser.Tests
         }
 
         [Fact]
+        public void CopyDirectoryFailsWhenTheTargetCannotBeMade()
+        {
+            Directory.CreateDirectory(Phone("d"));
+            Assert.False(m_IO.CopyDirectory("\\d", "\\missing\\n"));
+        }
+
+        [Fact]
         public void MoveFileMovesToFolder()
         {
             Put("a.txt");
